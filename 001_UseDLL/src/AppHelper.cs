@@ -6,7 +6,7 @@ using System.Globalization;
 using System.Diagnostics;
 using System.Security.Cryptography;
 
-class AppHelper
+public class AppHelper
 {
     [DllImport("User32.dll")]
     static extern short GetAsyncKeyState(int vKey);

@@ -22,7 +22,7 @@ namespace install
             {
                 // Only libraries in the executable's own folder are taken, not subfolders; the
                 // scan runs before the option is checked.
-                string[] files = Directory.GetFiles(Application.StartupPath, "*.DLL");
+                string[] files = Directory.GetFiles(Application.StartupPath, "*.dll");
 
                 // The option match is exact and case-sensitive, so any other first argument does
                 // nothing.

@@ -11,7 +11,7 @@ namespace UseDLL
         /// <summary>
         /// DLL模塊的句柄
         /// </summary>
-        private int Hand;
+        private IntPtr Hand;
 
         /// <summary>
         /// 返回要註冊的方法列表
@@ -27,7 +27,7 @@ namespace UseDLL
         /// <param name="funcname">函數名稱</param>
         /// <returns>DLL函數地址</returns>
         [DllImport("Kernel32", EntryPoint = "GetProcAddress")]
-        private static extern int GetProcAddress(int handle, String funcname);
+        private static extern IntPtr GetProcAddress(IntPtr handle, String funcname);
 
         /// <summary>
         /// 打開DLL
@@ -35,7 +35,7 @@ namespace UseDLL
         /// <param name="funcname">要打開的DLL文件名</param>
         /// <returns>DLL模塊句柄</returns>
         [DllImport("Kernel32", EntryPoint = "LoadLibrary")]
-        private static extern int LoadLibrary(String funcname);
+        private static extern IntPtr LoadLibrary(String funcname);
 
         /// <summary>
         /// 關閉DLL
@@ -43,7 +43,7 @@ namespace UseDLL
         /// <param name="handle">DLL模塊句柄</param>
         /// <returns>非零表示關閉成功</returns>
         [DllImport("Kernel32", EntryPoint = "FreeLibrary")]
-        private static extern int FreeLibrary(int handle);
+        private static extern int FreeLibrary(IntPtr handle);
 
         /// <summary>
         /// 打開lDll
@@ -53,7 +53,7 @@ namespace UseDLL
         public bool Open(String dllFileName)
         {
             Hand = LoadLibrary(dllFileName);
-            if (Hand == 0)
+            if (Hand == IntPtr.Zero)
             {
                 return false;
             }
@@ -71,19 +71,19 @@ namespace UseDLL
             return (FreeLibrary(Hand) != 0);
         }
 
-        private static Delegate GetAddress(int dllModule, string functionname, Type t)
+        private static Delegate GetAddress(IntPtr dllModule, string functionname, Type t)
         {
-            int address = GetProcAddress(dllModule, functionname);
+            IntPtr address = GetProcAddress(dllModule, functionname);
             // An export the library lacks yields null, so its delegate field is left null and must
             // be checked before calling.
-            if (address == 0)
+            if (address == IntPtr.Zero)
             {
                 return null;
             }
 
             // The delegate type must match the export's signature and calling convention, or the
             // call through it corrupts the stack.
-            return Marshal.GetDelegateForFunctionPointer((IntPtr)address, t);
+            return Marshal.GetDelegateForFunctionPointer(address, t);
         }
 
         private bool FunSet(String[] aFun)
