@@ -44,6 +44,10 @@ public class InstallTests
         Assert.Contains("uninstall:" + options.OutputAssembly, Run("mono", "install.exe /u InstallProbe.dll", dir));
         Assert.DoesNotContain("InstallProbe, Version", Run("gacutil", "-l InstallProbe", null));
         Assert.Null(Registry.ClassesRoot.OpenSubKey("InstallProbe.Probe"));
+
+        Process missingName = Process.Start(new ProcessStartInfo("mono", "install.exe /u") { UseShellExecute = false, WorkingDirectory = dir });
+        missingName.WaitForExit();
+        Assert.Equal(1, missingName.ExitCode);
     }
 
     [Fact]

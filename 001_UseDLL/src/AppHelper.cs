@@ -48,14 +48,18 @@ public class AppHelper
         // CreateSubKey creates HKCU\SOFTWARE\Section if absent, so even a read creates the key. A
         // missing value returns "".
         regkey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"SOFTWARE\" + Section);
-        return (String)regkey.GetValue(Key, "");
+        String value = (String)regkey.GetValue(Key, "");
+        regkey.Close();
+        return value;
     }
 
     public static Object RegReadBin(String Section, String Key)
     {
         Microsoft.Win32.RegistryKey regkey;
         regkey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"SOFTWARE\" + Section);
-        return regkey.GetValue(Key);
+        Object value = regkey.GetValue(Key);
+        regkey.Close();
+        return value;
     }
 
     public static void RegWriteBin(String Section, String Key, Object Value)
@@ -73,6 +77,7 @@ public class AppHelper
     public static void ButtonFlash(Button zz)
     {
         kk = zz;
+        if (timer1 != null) timer1.Dispose();
         timer1 = new Timer();
         timer1.Interval = 500;
         timer1.Tick += new EventHandler(timer1_Tick);

@@ -53,9 +53,10 @@ namespace install
                     p.UnRegisterAssembly(args[1]);
                 }
             }
-            catch
+            catch (Exception ex)
             {
-                ;
+                System.Console.WriteLine(ex.Message);
+                Environment.ExitCode = 1;
             }
         }
     }
