@@ -4,7 +4,7 @@ XVFB = xvfb-run -a -s "-screen 0 1024x768x24 -noreset"
 
 build: $(LIB)/libKernel32.so $(LIB)/libUser32.so $(LIB)/libfixparam.so
 	dotnet build tests
-	dotnet build 001_UseDLL/example
+	dotnet build UseDLL/example
 
 $(LIB)/libKernel32.so: stubs/kernel32.c
 	$(SO) -ldl
