@@ -14,9 +14,9 @@ public class AppHelper
     public static bool CheckCtrlKey()
     {
         int n;
-        // 17 is the Control virtual key. The high bit 0x8000 is set while the key is held down at
+        // The high bit 0x8000 is set while the Control key is held down at
         // the moment of the call.
-        n = GetAsyncKeyState(17);
+        n = GetAsyncKeyState((int)Keys.ControlKey);
         if ((n & 0x8000) == 0x8000) return true;
         return false;
     }
