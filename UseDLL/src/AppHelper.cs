@@ -71,12 +71,12 @@ public class AppHelper
         regkey.Close();
     }
 
-    static Button kk;
+    static Button flashButton;
     static Timer timer1;
 
-    public static void ButtonFlash(Button zz)
+    public static void ButtonFlash(Button button)
     {
-        kk = zz;
+        flashButton = button;
         if (timer1 != null) timer1.Dispose();
         timer1 = new Timer();
         timer1.Interval = 500;
@@ -84,19 +84,19 @@ public class AppHelper
         timer1.Enabled = true;
         // Tag counts down ticks. From 5, ticks 1 to 4 toggle Enabled four times, restoring the
         // original state, and tick 5 (about 2.5 s) stops the timer.
-        kk.Tag = 5;
+        flashButton.Tag = 5;
     }
 
 
     static void timer1_Tick(object sender, EventArgs e)
     {
         int i;
-        i = Convert.ToInt32(kk.Tag);
+        i = Convert.ToInt32(flashButton.Tag);
         i--;
-        kk.Tag = i;
+        flashButton.Tag = i;
         if (i > 0)
         {
-            kk.Enabled = !kk.Enabled;
+            flashButton.Enabled = !flashButton.Enabled;
             return;
         }
 
@@ -115,11 +115,11 @@ public class AppHelper
 
     public static String MD5Hash(String inputString)
     {
-        MD5CryptoServiceProvider x = new System.Security.Cryptography.MD5CryptoServiceProvider();
+        MD5CryptoServiceProvider md5 = new System.Security.Cryptography.MD5CryptoServiceProvider();
         // Characters outside ASCII become '?' before hashing. The result is 32 lowercase hex
         // digits.
         byte[] bs = System.Text.Encoding.ASCII.GetBytes(inputString);
-        bs = x.ComputeHash(bs);
+        bs = md5.ComputeHash(bs);
         System.Text.StringBuilder s = new System.Text.StringBuilder();
         foreach (byte b in bs)
         {

@@ -32,10 +32,10 @@ namespace UseDLL
         /// <summary>
         /// 打開DLL
         /// </summary>
-        /// <param name="funcname">要打開的DLL文件名</param>
+        /// <param name="fileName">要打開的DLL文件名</param>
         /// <returns>DLL模塊句柄</returns>
         [DllImport("Kernel32", EntryPoint = "LoadLibrary")]
-        private static extern IntPtr LoadLibrary(String funcname);
+        private static extern IntPtr LoadLibrary(String fileName);
 
         /// <summary>
         /// 關閉DLL

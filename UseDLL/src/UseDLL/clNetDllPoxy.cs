@@ -14,7 +14,7 @@ namespace UseDLL
     /// </summary> 
     public class clNetDllPoxy
     {
-        private System.Reflection.Assembly FAsembly;
+        private System.Reflection.Assembly FAssembly;
 
         private String FDllName;
         private String FNameSpace;
@@ -22,18 +22,18 @@ namespace UseDLL
 
         public bool Open(String dllFileName,String className)
         {
-            FAsembly = System.Reflection.Assembly.LoadFrom(dllFileName);
+            FAssembly = System.Reflection.Assembly.LoadFrom(dllFileName);
 
-            if (FAsembly == null) return false;
+            if (FAssembly == null) return false;
 
-            Type[] InstandceType = FAsembly.GetTypes();
+            Type[] AssemblyTypes = FAssembly.GetTypes();
 
             FDllName = dllFileName;
             FClassName = className;
 
             // The namespace is taken from the first type in the assembly. Call SetArea when the
             // class lives elsewhere.
-            Type t = InstandceType[0];
+            Type t = AssemblyTypes[0];
             if (t != null)
                 FNameSpace = t.Namespace;
             return true;
@@ -49,8 +49,8 @@ namespace UseDLL
         {
             try
             {
-                Type[] InstandceType = FAsembly.GetTypes();
-                foreach (Type t in InstandceType)
+                Type[] AssemblyTypes = FAssembly.GetTypes();
+                foreach (Type t in AssemblyTypes)
                 {
                     if ((t.Namespace == FNameSpace) && (t.Name == FClassName))
                     {
